@@ -39,6 +39,7 @@ namespace PELDEBEX.Client.Recording.Action
         public override void RegisterHandlers()
         {
             base.RegisterHandlers();
+            RegisterHandler(EventKeys.Associate, OnAssociate);
         }
 
         #region Event Handlers
