@@ -80,7 +80,7 @@ namespace PELDEBEX.Client.Recording.Action
 
             return m_updateList;
         }
-        #endregion;
+        #endregion
         #region Private Member
 
         /// <summary>
