@@ -140,10 +140,10 @@ namespace PELDEBEX.Client.Recording.Action
             bool ifExisting = true;
             try
             {
-                foreach (CommonObj.ItemRelation obj_ in tempRelations)
+                foreach (CommonObj.ItemRelation relation in tempRelations)
                 {
-                    if (!ServerProvider.Server.ItemRelationDB.Contains(obj_.LeftType,
-                        obj_.LeftId, obj_.RightType, obj_.RightId, obj_.Direction))
+                    if (!ServerProvider.Server.ItemRelationDB.Contains(relation.LeftType,
+                        relation.LeftId, relation.RightType, relation.RightId, relation.Direction))
                     {
                         ifExisting = false;
                         break;
@@ -176,13 +176,13 @@ namespace PELDEBEX.Client.Recording.Action
                 // Insert to database.
                 try
                 {
-                    foreach (CommonObj.ItemRelation obj_ in tempRelations)
+                    foreach (CommonObj.ItemRelation relation in tempRelations)
                     {
                         // The check is repeated for each relation, so a partially linked recording
                         // gains only its missing link.
-                        if (!ServerProvider.Server.ItemRelationDB.Contains(obj_.LeftType,
-                            obj_.LeftId, obj_.RightType, obj_.RightId, obj_.Direction))
-                            ServerProvider.Server.ItemRelationDB.Insert(obj_);
+                        if (!ServerProvider.Server.ItemRelationDB.Contains(relation.LeftType,
+                            relation.LeftId, relation.RightType, relation.RightId, relation.Direction))
+                            ServerProvider.Server.ItemRelationDB.Insert(relation);
                     }
 
                 }
